@@ -127,7 +127,7 @@ public class JobTests
     }
 
     [Theory]
-    [InlineData(5, "Overflowed Field. Try again next round!", 0, 6)]
+    [InlineData(4, "Overflowed Field. Try again next round!", 0, 6)]
     [InlineData(3, "Player 0 has won!!", 3, 0)]
     public void LastFieldIsWonAndNotPassed(int throws, string alert, int at, int left)
     {
