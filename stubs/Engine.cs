@@ -162,7 +162,7 @@ public class Texture2D
     public void Apply() { }
 }
 
-public enum SpriteMeshType { FullRect, Tight }
+public enum SpriteMeshType { FullRect }
 
 public class Sprite
 {
