@@ -137,10 +137,11 @@ public class GUIScript : MonoBehaviour
     }
     public IEnumerator OnNext()
     {
-        if (GameControl.inMove)
+        if (GameControl.inMove || GameControl.inAddMove)
         {
             yield break;
         }
+        GameControl.inMove = true;
         int num = GameControl.throwDice();
 
 
@@ -148,7 +149,6 @@ public class GUIScript : MonoBehaviour
         StartCoroutine(playDiceVideo(num - 1));
         yield return new WaitUntil(() => diceVidPlaying == false);
         gameText.text = gameField.players[GameControl.round % gameField.numPlayers] + " has thrown a " + num ;
-        GameControl.inMove = true;
         StartCoroutine(GameControl.mainLoop(GameControl.round% gameField.numPlayers, num));
         yield return new WaitUntil( () =>  GameControl.inMove == false && GameControl.inAddMove==false );
         

@@ -55,6 +55,7 @@ public class GameControl : MonoBehaviour
         {
             GUIScript.makeAlert("Overflowed Field. Try again next round!");
             inMove = false;
+            inAddMove = false;
             yield break;
         }
         Debug.Log("test1");
@@ -88,7 +89,7 @@ public class GameControl : MonoBehaviour
         }
         else
         {
-            for (j = gameField.curFields[i] -1,stop = (gameField.curFields[i] + steps); j >= stop; j--)
+            for (j = gameField.curFields[i] -1,stop = Math.Max(0, gameField.curFields[i] + steps); j >= stop; j--)
             {
                 count = 0;
                 while (Vector3.Distance(fig.transform.position, gameField.applyOffset(gameField.positions[j], i)) > 0.01)

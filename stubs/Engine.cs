@@ -101,13 +101,12 @@ public enum ForceMode { Impulse }
 
 public class Rigidbody : Component
 {
-    public float mass = 1f;
     public Vector3 velocity;
     public Vector3 angularVelocity;
 
-    public void AddForce(Vector3 force, ForceMode mode) { velocity = velocity + force * (1f / mass); }
+    // a mass and an inertia of one
+    public void AddForce(Vector3 force, ForceMode mode) { velocity = velocity + force; }
 
-    // inertia of one about every axis
     public void AddTorque(Vector3 torque, ForceMode mode) { angularVelocity = angularVelocity + torque; }
 }
 

@@ -114,7 +114,7 @@ public class JobTests
     {
         Game g = new Game(3);
         g.Start(2, 2);
-        g.Do("click OnNextClick;wait 1");
+        g.Do("click OnNextClick;wait 1;click OnNextClick");
         Assert.Equal(("dice2", true), (Scene.gui.videoPlayer.clip.name, Scene.gui.videoPlayer.isPlaying));
         g.Do("wait 8");
         GameField field = GameControl.gameField;
@@ -142,6 +142,8 @@ public class JobTests
     [InlineData("2", 1, new[] { 1 }, 3)]
     [InlineData("666", 1, new[] { 1, 2 }, 3)]
     [InlineData("-666", 3, new[] { 3, 2 }, 1)]
+    [InlineData("-666", 2, new[] { 2, 3 }, 0)]
+    [InlineData("666", 3, new[] { 3, 6 }, 3)]
     public void FieldMoveApplies(string move, int at, int[] throws, int end)
     {
         Game g = new Game();
@@ -149,8 +151,8 @@ public class JobTests
         g.Field("M", move);
         g.Board("B", "3", Enumerable.Range(0, 9).Select(i => i == at ? 1 : 0).ToArray());
         g.Start(1, throws);
-        g.Do("click OnNextClick;wait 12;click setInMoveFalse;wait 15");
-        Assert.Equal(end, GameControl.gameField.curFields[0]);
+        g.Do("click OnNextClick;wait 12;click setInMoveFalse;click OnNextClick;wait 15");
+        Assert.Equal((end, 1), (GameControl.gameField.curFields[0], GameControl.round));
     }
 
     [Fact]
