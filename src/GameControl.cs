@@ -132,7 +132,7 @@ public class GameControl : MonoBehaviour
 
                 yield return new WaitUntil(() => GUIScript.diceVidPlaying == false);
 
-                gUIs.gameText.GetComponent<Text>().text = gameField.players[player] + " can move " + n  +" fields";
+                gUIs.gameText.text = gameField.players[player] + " can move " + n  +" fields";
 
                 instance.StartCoroutine(mainLoop(player, n));
 
@@ -145,7 +145,7 @@ public class GameControl : MonoBehaviour
 
                 yield return new WaitUntil(() => GUIScript.diceVidPlaying == false);
 
-                gUIs.gameText.GetComponent<Text>().text = gameField.players[player] + " has to move back " + n  + " fields";
+                gUIs.gameText.text = gameField.players[player] + " has to move back " + n  + " fields";
 
                 instance.StartCoroutine(mainLoop(player, -n));
 
@@ -158,9 +158,9 @@ public class GameControl : MonoBehaviour
                 {
                     speed = 1f;
                 }
-                gUIs.gameText.GetComponent<Text>().text = gameField.players[player] + " has to move " + newField.moveFields  +" fields";
+                gUIs.gameText.text = gameField.players[player] + " has to move " + newField.moveFields  +" fields";
 
-                instance.StartCoroutine(mainLoop(player, (int)newField.moveFields));
+                instance.StartCoroutine(mainLoop(player, newField.moveFields));
                 yield return new WaitUntil(() => inMove == false);
 
                 speed = 1f;
