@@ -46,8 +46,8 @@ public class GameControl : MonoBehaviour
         int k = steps / Math.Abs(steps);
         GameObject fig = gameField.figures[i];
 
-        GUIScript.thirdPerson.transform.position = fig.transform.position + GameControl.cameraDistance * Vector3.up - (gameField.positions[gameField.curFields[i] + k]-gameField.positions[gameField.curFields[i]])*cameraDistance;
-        GUIScript.thirdPerson.gameObject.transform.LookAt(fig.transform.position);
+        GUIScript.thirdPerson.transform.position = fig.transform.position + cameraDistance * Vector3.up - (gameField.positions[gameField.curFields[i] + k]-gameField.positions[gameField.curFields[i]])*cameraDistance;
+        GUIScript.thirdPerson.transform.LookAt(fig.transform.position);
 
         yield return new WaitForSeconds(1);
         Debug.Log("Dice was: "+ steps);
@@ -71,8 +71,8 @@ public class GameControl : MonoBehaviour
                     Debug.Log("In while");
                     float step = speed * Time.deltaTime;
                     fig.transform.position = Vector3.MoveTowards(fig.transform.position, gameField.applyOffset(gameField.positions[j], i), step);
-                    GUIScript.thirdPerson.gameObject.transform.position = fig.transform.position + GameControl.cameraDistance * Vector3.up - (gameField.positions[j] - gameField.positions[j-1]) * cameraDistance;
-                    GUIScript.thirdPerson.gameObject.transform.LookAt(fig.transform.position);
+                    GUIScript.thirdPerson.transform.position = fig.transform.position + cameraDistance * Vector3.up - (gameField.positions[j] - gameField.positions[j-1]) * cameraDistance;
+                    GUIScript.thirdPerson.transform.LookAt(fig.transform.position);
 
 
                     yield return new WaitForEndOfFrame();
@@ -97,8 +97,8 @@ public class GameControl : MonoBehaviour
                     Debug.Log("In while");
                     float step = speed * Time.deltaTime;
                     fig.transform.position = Vector3.MoveTowards(fig.transform.position, gameField.applyOffset(gameField.positions[j], i), step);
-                    GUIScript.thirdPerson.gameObject.transform.position = fig.transform.position + GameControl.cameraDistance * Vector3.up - (gameField.positions[j]-gameField.positions[j+1])*cameraDistance;
-                    GUIScript.thirdPerson.gameObject.transform.LookAt(fig.transform.position);
+                    GUIScript.thirdPerson.transform.position = fig.transform.position + cameraDistance * Vector3.up - (gameField.positions[j]-gameField.positions[j+1])*cameraDistance;
+                    GUIScript.thirdPerson.transform.LookAt(fig.transform.position);
                     yield return new WaitForEndOfFrame();
                     Debug.Log(fig.transform.position);
                     count++;
