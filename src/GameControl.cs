@@ -42,16 +42,15 @@ public class GameControl : MonoBehaviour
     public static IEnumerator mainLoop(int player ,int steps)
     {
         int count = 0;
-        int i = player;
         int k = steps / Math.Abs(steps);
-        GameObject fig = gameField.figures[i];
+        GameObject fig = gameField.figures[player];
 
-        GUIScript.thirdPerson.transform.position = fig.transform.position + cameraDistance * Vector3.up - (gameField.positions[gameField.curFields[i] + k]-gameField.positions[gameField.curFields[i]])*cameraDistance;
+        GUIScript.thirdPerson.transform.position = fig.transform.position + cameraDistance * Vector3.up - (gameField.positions[gameField.curFields[player] + k]-gameField.positions[gameField.curFields[player]])*cameraDistance;
         GUIScript.thirdPerson.transform.LookAt(fig.transform.position);
 
         yield return new WaitForSeconds(1);
         Debug.Log("Dice was: "+ steps);
-        if ( gameField.curFields[i] + steps > gameField.board.sideLength*gameField.board.sideLength-1 )
+        if ( gameField.curFields[player] + steps > gameField.board.sideLength*gameField.board.sideLength-1 )
         {
             GUIScript.makeAlert("Overflowed Field. Try again next round!");
             inMove = false;
@@ -63,14 +62,14 @@ public class GameControl : MonoBehaviour
         int stop;
         if (steps > 0)
         {
-            for (j = gameField.curFields[i] + 1, stop=( gameField.curFields[i]+steps); j <= stop; j++)
+            for (j = gameField.curFields[player] + 1, stop=( gameField.curFields[player]+steps); j <= stop; j++)
             {
                 count = 0;
-                while (Vector3.Distance(fig.transform.position, gameField.applyOffset(gameField.positions[j], i)) > 0.01)
+                while (Vector3.Distance(fig.transform.position, gameField.applyOffset(gameField.positions[j], player)) > 0.01)
                 {
                     Debug.Log("In while");
                     float step = speed * Time.deltaTime;
-                    fig.transform.position = Vector3.MoveTowards(fig.transform.position, gameField.applyOffset(gameField.positions[j], i), step);
+                    fig.transform.position = Vector3.MoveTowards(fig.transform.position, gameField.applyOffset(gameField.positions[j], player), step);
                     GUIScript.thirdPerson.transform.position = fig.transform.position + cameraDistance * Vector3.up - (gameField.positions[j] - gameField.positions[j-1]) * cameraDistance;
                     GUIScript.thirdPerson.transform.LookAt(fig.transform.position);
 
@@ -83,20 +82,20 @@ public class GameControl : MonoBehaviour
                         yield return false;
                     }
                 }
-                gameField.curFields[i] = j;
+                gameField.curFields[player] = j;
                 Debug.Log("out of while");
             }
         }
         else
         {
-            for (j = gameField.curFields[i] -1,stop = Math.Max(0, gameField.curFields[i] + steps); j >= stop; j--)
+            for (j = gameField.curFields[player] -1,stop = Math.Max(0, gameField.curFields[player] + steps); j >= stop; j--)
             {
                 count = 0;
-                while (Vector3.Distance(fig.transform.position, gameField.applyOffset(gameField.positions[j], i)) > 0.01)
+                while (Vector3.Distance(fig.transform.position, gameField.applyOffset(gameField.positions[j], player)) > 0.01)
                 {
                     Debug.Log("In while");
                     float step = speed * Time.deltaTime;
-                    fig.transform.position = Vector3.MoveTowards(fig.transform.position, gameField.applyOffset(gameField.positions[j], i), step);
+                    fig.transform.position = Vector3.MoveTowards(fig.transform.position, gameField.applyOffset(gameField.positions[j], player), step);
                     GUIScript.thirdPerson.transform.position = fig.transform.position + cameraDistance * Vector3.up - (gameField.positions[j]-gameField.positions[j+1])*cameraDistance;
                     GUIScript.thirdPerson.transform.LookAt(fig.transform.position);
                     yield return new WaitForEndOfFrame();
@@ -107,12 +106,12 @@ public class GameControl : MonoBehaviour
                         yield return false;
                     }
                 }
-                gameField.curFields[i] = j;
+                gameField.curFields[player] = j;
                 Debug.Log("out of while");
             }
         }
     
-        Field newField = gameField.board.fields[gameField.curFields[i]];
+        Field newField = gameField.board.fields[gameField.curFields[player]];
 
         gUIs.onFieldGui.transform.GetChild(0).GetComponent<Text>().text = newField.title;
         
@@ -173,7 +172,7 @@ public class GameControl : MonoBehaviour
         {
             gameField.DestroyField();
             gUIs.changeGUIInt(0);
-            GUIScript.makeAlert(gameField.players[i] + " has won!!");
+            GUIScript.makeAlert(gameField.players[player] + " has won!!");
         }
     }
     public static int throwDice()
