@@ -399,7 +399,7 @@ public class GUIScript : MonoBehaviour
     }
     public void OnNewGame()
     {
-        newGameDrops[(newGameDrops.Length - 1)].ClearOptions();
+        newGameDrops[newGameDrops.Length - 1].ClearOptions();
 
         for (int i=0; i < 5; i++)
         {
@@ -408,16 +408,16 @@ public class GUIScript : MonoBehaviour
                 foreach (Board b in GameData.boards[i]) {
                     Dropdown.OptionData d = new Dropdown.OptionData();
                     d.text = b.name;
-                    newGameDrops[(newGameDrops.Length - 1)].options.Add(d);
+                    newGameDrops[newGameDrops.Length - 1].options.Add(d);
                 }
             }
         }
-        newGameDrops[(newGameDrops.Length - 1)].value = 0;
+        newGameDrops[newGameDrops.Length - 1].value = 0;
         OnBoardSelect();
     }
     public void OnBoardSelect()
     {
-        int n = newGameDrops[(newGameDrops.Length - 1)].value;
+        int n = newGameDrops[newGameDrops.Length - 1].value;
         int j = 0;
         Debug.Log("N is: " + n);
         for (int i = 0; i < 5; i++)
