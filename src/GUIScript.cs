@@ -309,37 +309,37 @@ public class GUIScript : MonoBehaviour
         field.title = FieldCreationGUI.transform.GetChild(0).GetChild(2).gameObject.GetComponent<InputField>().text;
 
 
-        string s1 = FieldCreationGUI.transform.GetChild(0).GetChild(4).gameObject.GetComponent<InputField>().text;
-        string s2;
-        if (s1.Contains('/'))
+        string image = FieldCreationGUI.transform.GetChild(0).GetChild(4).gameObject.GetComponent<InputField>().text;
+        string folder;
+        if (image.Contains('/'))
         {
-            s2 = GameData.slash + s1.Split('/')[0];
-        }else if (s1.Contains('\\'))
+            folder = GameData.slash + image.Split('/')[0];
+        }else if (image.Contains('\\'))
         {
-            s2 = GameData.slash + s1.Split('\\')[0];
+            folder = GameData.slash + image.Split('\\')[0];
         }else
         {
-            s2 = "";
+            folder = "";
         }
 
         field.difficulty = Int32.Parse(FieldCreationGUI.transform.GetChild(0).GetChild(3).gameObject.GetComponent<InputField>().text);
 
-        string[] info = Directory.GetFiles(Application.persistentDataPath + s2, "*");
-        string s3="";
+        string[] files = Directory.GetFiles(Application.persistentDataPath + folder, "*");
+        string file="";
         
-        if (s1.Split('/', '\\').Length == 2)
+        if (image.Split('/', '\\').Length == 2)
         {
-            s3 = s1.Split('/', '\\')[1];
+            file = image.Split('/', '\\')[1];
         }else
         {
-            s3 = s1;
+            file = image;
         }
 
-        Debug.Log(Application.persistentDataPath + s2 + GameData.slash + s3);
+        Debug.Log(Application.persistentDataPath + folder + GameData.slash + file);
 
-        foreach (string s in info)
+        foreach (string s in files)
         {
-            if (s.Equals(Application.persistentDataPath + s2 + GameData.slash + s3))
+            if (s.Equals(Application.persistentDataPath + folder + GameData.slash + file))
             {
                field.image = FieldCreationGUI.transform.GetChild(0).GetChild(4).gameObject.GetComponent<InputField>().text;
                 break;
